@@ -32,7 +32,7 @@ namespace KEdCaldpWCF
         }
     }
 
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class KEdCaldpService : IKEdCaldpWCF
     {
         private static readonly Dictionary<String, Object> providers = new Dictionary<String, Object>();
