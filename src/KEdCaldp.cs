@@ -106,14 +106,10 @@ namespace KEdCaldpBD
                 else
                     return lPObject;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException e)
             {
-                InicializaServer();
-                Object lPObject = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (lPObject == null)
-                    return DBNull.Value;
-                else
-                    return lPObject;
+                // The server may already have applied the delta, so a timeout is not retried.
+                throw new COMException(e.GetType().FullName + Message);
             }
 
             catch (Exception e)
@@ -586,7 +582,7 @@ namespace KEdCaldpBD
 
             try
             {
-                // The input is cast again in the retry handlers because a variable assigned inside
+                // The input is cast again in the retry handler because a variable assigned inside
                 // the try cannot be used in a catch block.
                 lPdataIN = (object[])(pDataIN);
                 retorno = com.EjecutarSQL(lPdataIN, out lPdataOUT, out pStError);
@@ -607,13 +603,10 @@ namespace KEdCaldpBD
                 pDataOUT = lPdataOUT;
                 return retorno;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException e)
             {
-                InicializaServer();
-                Object[] plPdataIN = (object[])(pDataIN);
-                retorno = com.EjecutarSQL(plPdataIN, out lPdataOUT, out pStError);
-                pDataOUT = lPdataOUT;
-                return retorno;
+                // The server may already have run the statement, so a timeout is not retried.
+                throw new COMException(e.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {

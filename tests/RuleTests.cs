@@ -64,7 +64,8 @@ namespace KEdCaldpBD.Tests
             const String port = "18401";
             ServiceHost host = Program.Open(port);
             KEdCaldp records = Server.LogIn(port, "rosa"), sql = Server.LogIn(port, "rosa"),
-                execute = Server.LogIn(port), process = Server.LogIn(port);
+                execute = Server.LogIn(port), process = Server.LogIn(port), updates = Server.LogIn(port),
+                progress = Server.LogIn(port, "rosa");
             host.Abort();
             host = Program.Open(port);
             try
@@ -75,8 +76,14 @@ namespace KEdCaldpBD.Tests
                     records.AS_GetRecords("LOST", 1, out recsOut, 0, "q", ref parameters, ref owner));
                 Object dataOut;
                 String error;
-                Assert.Equal(1, sql.EjecutarSQL(new Object[] { "U" }, out dataOut, out error));
-                Assert.Equal(new Object[] { "EjecutarSQL", "rosa", null, "U" }, dataOut);
+                // A timed-out statement or delta may have reached the server, so it is not sent again.
+                Assert.Contains("TimeoutException", Assert.Throws<COMException>(
+                    () => sql.EjecutarSQL(new Object[] { "U" }, out dataOut, out error)).Message);
+                int errors;
+                Assert.Contains("TimeoutException", Assert.Throws<COMException>(
+                    () => updates.AS_ApplyUpdates("LOST", "d", 0, out errors, ref owner)).Message);
+                Assert.Equal(1, progress.Progreso(new Object[] { "U" }, out dataOut, out error));
+                Assert.Equal(new Object[] { "Progreso", "rosa", null, "U" }, dataOut);
                 Assert.Throws<COMException>(() => execute.AS_Execute("LOST", "DELETE", ref parameters, ref owner));
                 Assert.Equal(0, process.Procesar(new Object[] { "p" }, out dataOut, out error));
                 Assert.Equal(0, dataOut);
