@@ -66,9 +66,11 @@ namespace KEdCaldpBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Each call creates a new channel and replaces the previous one without closing it;
+            // Each call aborts the previous channel, which may be faulted, and creates a new one;
             // g_valueA and g_valueB are kept so that InicializaServer can build the same channel
             // again.
+            if (com != null)
+                ((System.ServiceModel.IClientChannel)com).Abort();
             ServiceWrapper<ServiceReference.IKEdCaldpWCF> ServiceWrapper = new ServiceWrapper<ServiceReference.IKEdCaldpWCF>(valueA, valueB);
             com = ServiceWrapper.Channel;        
 
@@ -365,18 +367,17 @@ namespace KEdCaldpBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                // On lost connection or timeout the login reports 0 with the message in p_txtError
-                // instead of throwing; only a result of 1 is treated as a failed login by
-                // InicializaServer.
+                // On lost connection or timeout the login reports 1, a failed login, with the
+                // message in p_txtError instead of throwing; InicializaServer then throws it.
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (System.TimeoutException e)
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {
