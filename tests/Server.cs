@@ -4,6 +4,9 @@ using System.Threading;
 using KEdCaldpBD;
 using Xunit;
 
+// Mono's configuration reader is not safe when service hosts are created in parallel test classes.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace KEdCaldpBD.Tests
 {
     /// <summary>The stand-in server, hosted in-process on a loopback port of its own for one test class.</summary>
