@@ -16,7 +16,7 @@ namespace KEdCaldpBD
     [ComVisible(true)]
     public interface IKEdCaldp
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -48,31 +48,30 @@ namespace KEdCaldpBD
         Object g_data_in;
         Object g_data_out;
         String g_Txterror;
-        String g_valueA;
-        String g_valueB;
+        String g_host;
+        String g_port;
         public KEdCaldp()
         {
         }
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // InicializaServer rebuilds the channel from the last Set_Appserver values and replays
             // the last ProgramLogin input, so both must have run once before any retry path can
             // work; otherwise the stored values are still null.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
          }
-        public void Set_Appserver(String valueA, String valueB)
+        public void Set_Appserver(String host, String port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             // Each call aborts the previous channel, which may be faulted, and creates a new one;
-            // g_valueA and g_valueB are kept so that InicializaServer can build the same channel
+            // g_host and g_port are kept so that InicializaServer can build the same channel
             // again.
             if (com != null)
                 ((System.ServiceModel.IClientChannel)com).Abort();
-            ServiceWrapper<ServiceReference.IKEdCaldpWCF> ServiceWrapper = new ServiceWrapper<ServiceReference.IKEdCaldpWCF>(valueA, valueB);
-            com = ServiceWrapper.Channel;        
+            com = new ServiceWrapper<ServiceReference.IKEdCaldpWCF>(host, port).Channel;
 
         }
         private void OnChannelFaulted(object sender, EventArgs e)
